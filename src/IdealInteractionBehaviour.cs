@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// 拍照按钮交互
+/// </summary>
+public class IdealInteractionBehaviour : MonoBehaviour {
+
+	// Use this for initialization
+    void Start () {
+		
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		
+	}
+  
+}

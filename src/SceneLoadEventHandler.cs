@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class SceneLoadEventHandler : MonoBehaviour
+{
+
+
+    private void Start()
+    {
+    }
+
+    void Update()
+    {
+
+    }
+
+}

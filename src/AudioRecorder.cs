@@ -1,4 +1,5 @@
 using Baidu.Aip.Speech;
+using Newtonsoft.Json.Linq;
 
 /// <summary>
 /// 语音识别
@@ -22,13 +23,16 @@ public class AudioRecorder
 	{
 	 
 		//创建识别对象
-		asr = new Asr("YOUR_API_KEY", "YOUR_SECRET_KEY");
+		asr = new Asr("YOUR_APP_ID", "YOUR_API_KEY", "YOUR_SECRET_KEY");
 	}
 
 
 	/// <param name="data">语音数据</param>
 	public void AsrData(byte[] data)
 	{
+		//识别16k采样率的pcm语音，取第一条结果
+		JObject result = asr.Recognize(data, "pcm", 16000, null);
+		WORDS = result["result"][0].ToString();
 	}
 
 	

@@ -13,6 +13,10 @@ public class BadgeController : MonoBehaviour {
 	public AudioClip dalvobexSong;
     public bool isLoaded = false;
 	public bool isRotate = true;
+	/// <summary>
+	/// 旋转速度（度/秒）
+	/// </summary>
+	public float rotateSpeed = 45f;
 
 	// Use this for initialization
 	void Start () {
@@ -23,6 +27,8 @@ public class BadgeController : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if (isRotate) {
+			//绕自身向上的轴匀速旋转
+			transform.Rotate(Vector3.up * rotateSpeed * Time.deltaTime);
 		}
         // Becomes true only when exactly seven clips have arrived; a failed download adds nothing,
         // so one failure keeps this false.

@@ -32,6 +32,9 @@ public class BadgeTapHandler : IdealTapHandler {
 		audioSource.playOnAwake = false;
 		squence = new List<int>();
 		badgeController = this.gameObject.GetComponent <BadgeController> ();
+		//下载扩展UI
+		extendUI = new ExtendUI (IdealPepository.EXTEND_UI_ASSET_PATH, IdealPepository.EXTEND_UI_ASSET_NAME);
+		Singleton<AssetBundleBehaviour>.Instance.FetchDefaultARDisplayUI (extendUI, OnARDataUIDownload);
 	}
 
 	/// <summary>

@@ -15,7 +15,9 @@ public class BadgeTouchHandler :IdealTouchHandler{
 		audioSource = GetComponent<AudioSource> ();
 		audioSource.playOnAwake = false;
 		squence = new List<int>();
-
+		//下载扩展UI
+		extendUI = new ExtendUI (IdealPepository.EXTEND_UI_ASSET_PATH, IdealPepository.EXTEND_UI_ASSET_NAME);
+		Singleton<AssetBundleBehaviour>.Instance.FetchDefaultARDisplayUI (extendUI, OnARDataUIDownload);
 	}
 	/// <summary>
 	/// 提示信息
@@ -51,7 +53,7 @@ public class BadgeTouchHandler :IdealTouchHandler{
 			mess = "点击了飞机......";
 			// The clip is taken straight from the request without waiting. PlayAudio starts it
 			// only if isReadyToPlay is already true at this point.
-			WWW www = new WWW("http://203.0.113.20audios/1.mp3");
+			WWW www = new WWW("http://203.0.113.20/audios/1.mp3");
 			AudioClip audioClip = www.GetAudioClip (true, true);
 			audioSource.clip = audioClip;
 			PlayAudio ();

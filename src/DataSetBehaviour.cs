@@ -55,6 +55,13 @@ public class DataSetBehaviour : Singleton<DataSetBehaviour>
     /// <param name="name"></param>
     public void DeActiveDataSet(string name)
     {
+        if (activatedDataSets.ContainsKey(name))
+        {
+            DataSet dataSet = activatedDataSets[name];
+            mObjectTracker.DeactivateDataSet(dataSet);
+            activatedDataSets.Remove(name);
+            deActivatedDataSets[name] = dataSet;
+        }
     }
     /// <summary>
     /// 通过数据集匹配进行数据集取消激活
@@ -62,6 +69,14 @@ public class DataSetBehaviour : Singleton<DataSetBehaviour>
     /// <param name="dataSet"></param>
     public void DeActiveDataSet(DataSet dataSet)
     {
+        foreach (KeyValuePair<String, DataSet> pair in activatedDataSets)
+        {
+            if (pair.Value == dataSet)
+            {
+                DeActiveDataSet(pair.Key);
+                return;
+            }
+        }
     }
     #endregion
     /// <summary>

@@ -14,5 +14,13 @@ public class IdealInteractionBehaviour : MonoBehaviour {
 	void Update () {
 		
 	}
+
+	/// <summary>
+	/// 拍照按钮点击
+	/// </summary>
+	public void OnTakePhoto()
+	{
+		IdealExtensions.CaptureScreen();
+	}
   
 }

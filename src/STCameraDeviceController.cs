@@ -30,6 +30,7 @@ public class STCameraDeviceController : Singleton<STCameraDeviceController>  {
         img.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, Screen.width);
         //旋转图片
         img.transform.Rotate(new Vector3(0, 0, 90));
+        StartCoroutine(CallCamera());
 	}
 
     //开启摄像头

@@ -11,7 +11,7 @@ namespace UnityEngine
     public enum UserAuthorization { WebCam = 1, Microphone = 2 }
     public enum LogType { Error, Assert, Warning, Log, Exception }
     public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
-    public enum KeyCode { None = 0, Return = 13, Escape = 27, Space = 32, JoystickButton0 = 330 }
+    public enum KeyCode { None = 0, Return = 13, Escape = 27, JoystickButton0 = 330 }
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
     public static class Application

@@ -15,8 +15,6 @@ namespace UnityEngine
 
         public static bool operator ==(Object a, Object b) => ReferenceEquals(a, null) || a.mDestroyed ? ReferenceEquals(b, null) || b.mDestroyed : ReferenceEquals(a, b);
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => o != null;
-        public override string ToString() => name + " (" + GetType().Name + ")";
 
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
         public static Object Instantiate(Object original)
@@ -45,7 +43,6 @@ namespace UnityEngine
             ((target as GameObject) ?? ((Component)target).gameObject).transform.root.gameObject.mKeep = true;
 
         public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).Cast<Object>().FirstOrDefault();
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static T[] FindObjectsOfType<T>() where T : Object => (T[])FindObjectsOfType(typeof(T));
         public static Object[] FindObjectsOfType(Type type)
         {
@@ -191,12 +188,10 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public override string name { get => gameObject.name; set => gameObject.name = value; }
         public Transform transform => gameObject.transform;
-        public string tag => "Untagged";
         public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
-        public void SendMessage(string methodName, object value) => gameObject.SendMessage(methodName, value);
         internal virtual Component Copy() { var c = (Component)MemberwiseClone(); c.mAwake = c.mStarted = false; return c; }
     }
 
@@ -208,7 +203,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Player.Start(this, routine);
-        public void StopAllCoroutines() => Player.sCoroutines.RemoveAll(c => c.mOwner == this);
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -218,9 +212,7 @@ namespace UnityEngine
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
     }
 
-    public enum Space { World, Self }
-
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform mParent;
         internal readonly List<Transform> mChildren = new List<Transform>();
@@ -235,7 +227,6 @@ namespace UnityEngine
         public Transform root => mParent == null ? this : mParent.root;
         public int childCount => mChildren.Count;
         public Transform GetChild(int index) => mChildren[index];
-        public IEnumerator GetEnumerator() => mChildren.ToList().GetEnumerator();
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
@@ -279,16 +270,10 @@ namespace UnityEngine
         }
         public Vector3 lossyScale => mParent == null ? localScale : Vector3.Scale(mParent.lossyScale, localScale);
         public Vector3 eulerAngles => rotation.eulerAngles;
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
+        public Vector3 localEulerAngles => localRotation.eulerAngles;
         public Vector3 forward => rotation * Vector3.forward;
-        public Vector3 up => rotation * Vector3.up;
 
         public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            if (relativeTo == Space.Self) Rotate(eulers);
-            else rotation = Quaternion.Euler(eulers) * rotation;
-        }
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
             Quaternion q = Quaternion.AngleAxis(angle, axis);

@@ -50,7 +50,6 @@ public class SceneTests : PlayerTest
     [Fact]
     public void ARViewToastsTheNetworkAndAsksAndroidForItsAssets()
     {
-        AndroidJavaObject.Calls.Clear();
         Run("net DATA");
         StartAR();
         Assert.Equal(new[] { "showToastMessage(当前处于数据网络...)", "hideSplashView(隐藏splash视图)", "loadDALVOBEXAssets(加载AR信息)" }, AndroidJavaObject.Calls);

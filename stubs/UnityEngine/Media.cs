@@ -57,16 +57,16 @@ namespace UnityEngine
 
     public static class Microphone
     {
-        internal static int sDeviceCount = 1;
         static AudioClip sClip;
         static float sStart;
         static bool sLoop;
-        public static int DeviceCount { get => sDeviceCount; set => sDeviceCount = value; }
-        public static string[] devices => Enumerable.Range(0, sDeviceCount).Select(i => "Microphone " + i).ToArray();
+        // How many microphones the phone has: the host sets it.
+        public static int DeviceCount { get; set; } = 1;
+        public static string[] devices => Enumerable.Range(0, DeviceCount).Select(i => "Microphone " + i).ToArray();
 
         public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
         {
-            if (sDeviceCount == 0) return null;
+            if (DeviceCount == 0) return null;
             sClip = new AudioClip { name = "Microphone", length = lengthSec, samples = lengthSec * frequency, frequency = frequency };
             sStart = Time.time; sLoop = loop;
             Console.WriteLine("[Microphone] start " + lengthSec + " s at " + frequency + " Hz");

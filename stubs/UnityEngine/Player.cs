@@ -50,7 +50,8 @@ namespace UnityEngine
             sDelayedDestroy = new List<(Object, float)>();
             Time.frameCount = 0;
             Input.Clear();
-            Microphone.sDeviceCount = 1; Microphone.End(null);
+            Microphone.DeviceCount = 1; Microphone.End(null);
+            AndroidJavaObject.Calls.Clear();
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Application.targetFrameRate = -1;
             GUI.sLabels.Clear();
@@ -97,7 +98,8 @@ namespace UnityEngine
         // Calls a message by name, private methods of base classes too; an error is logged, as Unity does.
         internal static void Send(Component c, string message, params object[] args)
         {
-            MethodInfo m = Method(c.GetType(), message, args.Length, out _, null);
+            var key = (c.GetType(), message);
+            if (!sMethods.TryGetValue(key, out MethodInfo m)) sMethods[key] = m = Method(c.GetType(), message, args.Length, out _, null);
             if (m == null) return;
             try
             {

@@ -60,7 +60,9 @@ namespace UnityEngine
         public Texture2D texture => bytes.Length < 24 ? new Texture2D(8, 8) :
             new Texture2D(bytes[16] << 24 | bytes[17] << 16 | bytes[18] << 8 | bytes[19], bytes[20] << 24 | bytes[21] << 16 | bytes[22] << 8 | bytes[23]);
 
-        public AssetBundle assetBundle => error == null ? new AssetBundle(Assets.Read(text), url) : null;
+        // Read once: every access gives the same bundle, as in Unity.
+        AssetBundle mAssetBundle;
+        public AssetBundle assetBundle => error == null ? mAssetBundle ??= new AssetBundle(Assets.Read(text), url) : null;
 
         public AudioClip GetAudioClip(bool threeD, bool stream)
         {

@@ -54,6 +54,13 @@ public class AssetBundleBehaviour : Singleton<AssetBundleBehaviour>
         // lookup reads mAssetBundleManifest.
         WWW www = new WWW(manifestUrl);
         yield return www;
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            //下载失败：不登记资源包
+            Debug.Log(www.error);
+            www.Dispose();
+            yield break;
+        }
         mAssetBundleManifest = www.assetBundle.LoadAsset("AssetBundleManifest") as AssetBundleManifest;//获取清单文件
         string[] abs = mAssetBundleManifest.GetAllAssetBundles();       //根据清单得到所有资源名数组
 
@@ -90,6 +97,13 @@ public class AssetBundleBehaviour : Singleton<AssetBundleBehaviour>
         // and download again when it changes.
         WWW www = WWW.LoadFromCacheOrDownload(url + assetName, mAssetBundleManifest.GetAssetBundleHash(assetName));
         yield return www;
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            //下载失败：不登记资源包
+            Debug.Log(www.error);
+            www.Dispose();
+            yield break;
+        }
         string[] depends = mAssetBundleManifest.GetAllDependencies(assetName);//根据清单得到某个资源所有依赖项数组
         foreach (string item in depends)
         {
@@ -122,6 +136,13 @@ public class AssetBundleBehaviour : Singleton<AssetBundleBehaviour>
         // file on the server is not picked up.
         WWW www = WWW.LoadFromCacheOrDownload(url + assetName, version);
         yield return www;
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            //下载失败：不登记资源包
+            Debug.Log(www.error);
+            www.Dispose();
+            yield break;
+        }
 
         wwwDownloadingDic.Add(assetName, www);//添加到下载任务集合中
         assetBundles.Add(assetName, www.assetBundle);//添加到数据集合中
@@ -161,7 +182,7 @@ public class AssetBundleBehaviour : Singleton<AssetBundleBehaviour>
     /// </summary>
     IEnumerator FetchAudioSource(string url, string name, AudioSource audioSource)
     {
-        WWW www = new WWW(url + "/" + name);
+        WWW www = new WWW(url + name);
         Debug.Log(url + "||" + name);
         yield return www;
         if (string.IsNullOrEmpty(www.error))
@@ -238,7 +259,9 @@ public class AssetBundleBehaviour : Singleton<AssetBundleBehaviour>
                     if (!string.IsNullOrEmpty(www.error))
                     {
                         Debug.Log(www.error);
-                        yield return null;
+                        //下载失败：不登记资源包，下次识别到时重新下载
+                        www.Dispose();
+                        yield break;
                     }
                     Debug.Log(www.bytesDownloaded+"--------------------------");
                     AssetBundle ab = www.assetBundle;

@@ -61,7 +61,11 @@ public class AudioRecorderIO : MonoBehaviour
     {
         // Ends recording first, so playback uses what was captured so far.
         StopRecord();
-        AudioSource.PlayClipAtPoint(mAudioClip, Vector3.zero);
+        //没有录音（例如没有麦克风）时不播放
+        if (mAudioClip != null)
+        {
+            AudioSource.PlayClipAtPoint(mAudioClip, Vector3.zero);
+        }
 
     }
     /// <summary>

@@ -45,8 +45,7 @@ public class BadgeController : MonoBehaviour {
 	{
 		//分包下载音频
 		string url = "http://203.0.113.10:8080/download/AR/audios/";
-		// Requests 1.mp3 to 7.mp3 at the same time. Clips are added in the order they finish, so a
-		// list index need not match its file number.
+		// Requests 1.mp3 to 7.mp3 at the same time; OnMusicDownload keeps the list in file-number order.
 		for (int i = 1; i < 8; i++) {
 			string name = i + ".mp3";
 			CoroutineManager.StartCoroutineTask (LoadAudioAsset (url,name, new System.Action<AudioClip> (OnMusicDownload)));		
@@ -62,6 +61,8 @@ public class BadgeController : MonoBehaviour {
 	{
 		if (clip != null) {
 			audioClips.Add (clip);
+			//按文件名排序，下标与部件编号对应（1.mp3到7.mp3）
+			audioClips.Sort ((a, b) => string.CompareOrdinal (a.name, b.name));
 		}
 	    
 	}
@@ -85,7 +86,7 @@ public class BadgeController : MonoBehaviour {
 	/// <param name="callback">Callback.</param>
 	private IEnumerator LoadAudioAsset(string url ,string name,System.Action<AudioClip> callback)
 	{
-	    WWW www = new WWW (url + "/"+ name);
+	    WWW www = new WWW (url + name);
 		yield return www;
 
 		if (string.IsNullOrEmpty (www.error)) {

@@ -39,6 +39,12 @@ public class BadgeTapEventHandler : IdealTapHandler {
 	{
 		//点击两次以上不执行操作
 		base.OnEffectiveSingleTap ();
+		//判断是否加载完音频
+		if (!badgeController.isLoaded)
+		{
+			Debug.Log("音频还未加载完成！");
+			return;
+		}
 		if (mTapedGameObject == null) {
 			Debug.Log ("没有点中物体");
 			return;

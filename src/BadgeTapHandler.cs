@@ -90,8 +90,7 @@ public class BadgeTapHandler : IdealTapHandler {
 			{
 				message = "点击了飞机......";
 			
-				// Clip index is the part number minus one. Because clips are stored in download
-				// order, this need not be the file with that number.
+				// Clip index is the part number minus one.
 				audioSource.clip = badgeController.audioClips [0];
 				PlayAudio ();
 				squence.Add (1);
@@ -165,7 +164,7 @@ public class BadgeTapHandler : IdealTapHandler {
     /// </summary>
 	private void OnPlayNewAudio()
 	{        
-        // squence is cleared only on a match; otherwise it keeps growing with each counted tap.
+        // squence is cleared after every check, so a mismatch does not block the next centre tap.
         if(validateSquence())
         {
             audioSource.clip = badgeController.dalvobexSong;
@@ -173,6 +172,11 @@ public class BadgeTapHandler : IdealTapHandler {
             Debug.Log("播放校歌....");
             isPlayingDALVOBEXSong = true;
 			badgeController.isRotate = true;
+            squence.Clear();
+        }
+        else
+        {
+            //顺序不对，清空重新计数
             squence.Clear();
         }
 	}
@@ -203,7 +207,7 @@ public class BadgeTapHandler : IdealTapHandler {
     private bool validateSquence()
     {
         // Joins the numbers into a string, e.g. [1] gives "1" and [1, 2] gives "12". Only exactly
-        // "1" passes, so any longer sequence never matches until something clears it.
+        // "1" passes.
         string mark = string.Empty;
         foreach(var order in squence)
         {

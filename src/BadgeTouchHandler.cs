@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System;
@@ -51,12 +52,9 @@ public class BadgeTouchHandler :IdealTouchHandler{
 		//点击中心
 		if (mTouchedGameObject.name.Equals ("plane") && !badgeController.isRotate) {
 			mess = "点击了飞机......";
-			// The clip is taken straight from the request without waiting. PlayAudio starts it
-			// only if isReadyToPlay is already true at this point.
+			// The clip is taken once the request has finished, so PlayAudio finds it ready.
 			WWW www = new WWW("http://203.0.113.20/audios/1.mp3");
-			AudioClip audioClip = www.GetAudioClip (true, true);
-			audioSource.clip = audioClip;
-			PlayAudio ();
+			StartCoroutine (PlayDownloadedAudio (www));
 		}
 		// Taps on the other parts only change the on-screen message.
 		if (mTouchedGameObject.name.Equals ("xi") && !badgeController.isRotate) {
@@ -97,6 +95,16 @@ public class BadgeTouchHandler :IdealTouchHandler{
 			GameObject extendCanvas = uiPrefab.transform.GetChild (0).gameObject;
 		}
 
+	}
+	/// <summary>
+	/// 等待音频下载完成后播放
+	/// </summary>
+	private IEnumerator PlayDownloadedAudio(WWW www)
+	{
+		yield return www;
+		AudioClip audioClip = www.GetAudioClip (true, true);
+		audioSource.clip = audioClip;
+		PlayAudio ();
 	}
 	private void PlayAudio()
 	{

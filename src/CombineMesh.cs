@@ -23,17 +23,24 @@ public class CombineMesh : MonoBehaviour {
         MeshFilter[] filters = this.GetComponentsInChildren<MeshFilter>();
         CombineInstance[] combineInstances = new CombineInstance[filters.Length];
         List<Material> materialList = new List<Material>();
+        //不合并子网格时，每个子网格对应一个材质
+        List<Material> subMeshMaterials = new List<Material>();
         for (int i = 0; i < filters.Length; i++)
         {
             combineInstances[i].mesh = filters[i].sharedMesh;
-            // Bakes each part's world placement into the vertices of the combined mesh.
-            combineInstances[i].transform = filters[i].transform.localToWorldMatrix;
+            // Bakes each part's placement relative to this object into the vertices of the combined
+            // mesh; this object's own transform is applied when it is drawn.
+            combineInstances[i].transform = this.transform.worldToLocalMatrix * filters[i].transform.localToWorldMatrix;
 
             MeshRenderer filterRenderer = filters[i].gameObject.GetComponent<MeshRenderer>();
             //将没有添加到材质列表中的材质加入到列表中,MeshRenderer的sharedMaterial属性可以获得这个GameObject的物体材质信息
             if (filterRenderer.sharedMaterial != null && !materialList.Contains(filterRenderer.sharedMaterial))
             {
                 materialList.Add(filterRenderer.sharedMaterial);
+            }
+            if (filters[i].sharedMesh != null)
+            {
+                subMeshMaterials.Add(filterRenderer.sharedMaterial);
             }
             //最后把这些物体隐藏掉,因为接下来就要生成一个合并后的物体，就不需要这些物体了
             filters[i].gameObject.active = false;
@@ -46,12 +53,13 @@ public class CombineMesh : MonoBehaviour {
         // A fresh mesh is assigned first so the combine writes into it and not into a shared mesh
         // asset.
         meshFilter.mesh = targetMesh;
-        //调用顶点合并的方法,isMergeMesh代表是否合并顶点
-        meshFilter.mesh.CombineMeshes(combineInstances, isMergeMesh);
+        //调用顶点合并的方法,isMergeMesh代表是否合并顶点；有多种材质时不合并子网格，各部分保留自己的材质
+        bool mergeSubMeshes = isMergeMesh && materialList.Count <= 1;
+        meshFilter.mesh.CombineMeshes(combineInstances, mergeSubMeshes);
 
         MeshRenderer meshRenderer = gameObject.GetComponent<MeshRenderer>();
         //将materialList 列表中所有材质转换成数组
-        meshRenderer.sharedMaterials = materialList.ToArray();
+        meshRenderer.sharedMaterials = mergeSubMeshes ? materialList.ToArray() : subMeshMaterials.ToArray();
         meshRenderer.enabled = true;
 
         //如果最外层有 MeshCollider 组件，表示这个物体有碰撞器，那么久给合并后的物体添加一个MeshCollider碰撞组件。

@@ -100,11 +100,11 @@ public class DataSetBehaviour : Singleton<DataSetBehaviour>
         string localXmlFile = Application.persistentDataPath + "/DATASET/" + name + ".xml";
         string localDatFile = Application.persistentDataPath + "/DATASET/" + name + ".dat";
 
-        // Both copies start without being awaited. The fixed 1-second wait only hopes they are
-        // done, so a slow download makes the local read fail.
-        CoroutineManager.StartCoroutineTask(IdealTools.ReadAndWriteFile(netXmlFile, localXmlFile));
-        CoroutineManager.StartCoroutineTask(IdealTools.ReadAndWriteFile(netDatFile, localDatFile));
-        yield return new WaitForSeconds(1);
+        // Both copies run at the same time; the local files are read only after both have finished.
+        Coroutine xmlTask = CoroutineManager.StartCoroutineTask(IdealTools.ReadAndWriteFile(netXmlFile, localXmlFile));
+        Coroutine datTask = CoroutineManager.StartCoroutineTask(IdealTools.ReadAndWriteFile(netDatFile, localDatFile));
+        yield return xmlTask;
+        yield return datTask;
 
         // Reads the local copies back to check that both files exist and can be read before
         // callback is reported.
@@ -152,8 +152,7 @@ public class DataSetBehaviour : Singleton<DataSetBehaviour>
             mass = filePath;
             if (dataSet.Load(filePath, VuforiaUnity.StorageType.STORAGE_ABSOLUTE))
             {
-                // The tracker is stopped around activation. If activation fails, Start is never
-                // called again.
+                // The tracker is stopped around activation and started again whether it succeeds or not.
                 mObjectTracker.Stop();
                 //激活数据集
                 if (mObjectTracker.ActivateDataSet(dataSet))
@@ -175,6 +174,8 @@ public class DataSetBehaviour : Singleton<DataSetBehaviour>
                 {
                     Debug.Log(dataSetName + "数据集激活失败！");
                     mass = dataSetName + "数据集激活失败";
+                    //激活失败也要恢复识别
+                    mObjectTracker.Start();
                 }
             }
             else

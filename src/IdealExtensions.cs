@@ -18,11 +18,12 @@ public class IdealExtensions {
     {
         //截图名字
         System.DateTime dt = System.DateTime.Now;
-        // DateTime.ToString depends on the device culture. Slashes are replaced because they would
-        // act as path separators; other characters stay.
+        // DateTime.ToString depends on the device culture. Slashes would act as path separators and
+        // shared storage rejects colons, so both are replaced.
         string name = dt.ToString();
         name = name.Trim();
         name = name.Replace("/", "-");
+        name = name.Replace(":", "-");
         name = "Screenshot" + name + ".png";
         // Only Android writes a file; other platforms do nothing.
         if (Application.platform == RuntimePlatform.Android)
@@ -36,6 +37,8 @@ public class IdealExtensions {
             screenShot.Apply();
             //转码成PNG格式
             byte[] bytes = screenShot.EncodeToPNG();
+            //释放截图纹理
+            Object.Destroy(screenShot);
 
             //拍摄的照片保存文件夹
             string directory = "/sdcard/DCIM/ARphoto";

@@ -25,9 +25,9 @@ public class STCameraDeviceController : Singleton<STCameraDeviceController>  {
         img.rectTransform.anchorMax = new Vector2(0.5f, 0.5f);
         //设置图片轴心位置
         img.rectTransform.pivot = new Vector2(0.5f, 0.5f);
-        //设置摄像头画布大小
-        img.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, Screen.height);
-        img.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, Screen.width);
+        //设置摄像头画布大小（宽高互换，旋转90度后铺满屏幕）
+        img.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, Screen.width);
+        img.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, Screen.height);
         //旋转图片
         img.transform.Rotate(new Vector3(0, 0, 90));
         StartCoroutine(CallCamera());
@@ -52,9 +52,7 @@ public class STCameraDeviceController : Singleton<STCameraDeviceController>  {
             //设备名称
             var deviceName = devices[0].name;
 			// Takes the first camera listed, so at least one device must exist. The size and 60
-			// fps are requests; the device may deliver a different size. The image is sized to the
-			// screen before the 90-degree rotation below, so its on-screen width and height come
-			// out swapped.
+			// fps are requests; the device may deliver a different size.
 			camTexture = new WebCamTexture(deviceName, Screen.width, Screen.height, 60);
 
             //将图像渲染到画布上

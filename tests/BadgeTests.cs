@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -35,9 +36,11 @@ public class BadgeTests : PlayerTest
         Run("wait 0.5", "tap xi");
         Assert.Equal("2.mp3", source.clip.name);
         Assert.True(source.isPlaying);
-        Run("wait 1", "tap plane", "wait 1.2");
+        Run("wait 0.6", "tap plane", "wait 1.2");
         Assert.Equal("1.mp3", source.clip.name);
         Assert.False(source.isPlaying);
+        Run("tap plane", "wait 1.2");
+        Assert.Equal(Song, source.clip.name);
     }
 
     [Fact]
@@ -48,6 +51,11 @@ public class BadgeTests : PlayerTest
         Run("tap plane");
         Assert.Contains("音频还未加载完成！", Out.ToString());
         Assert.False(Get<AudioSource>("badge(Clone)").isPlaying);
+        Host.Start();
+        System.Environment.SetEnvironmentVariable("WWW_SERVER", "file://" + ServerWithout(Enumerable.Range(1, 7).Select(i => "download/AR/audios/" + i + ".mp3").ToArray()));
+        Show("badgeevent");
+        Run("tap plane", "wait 1.2");
+        Assert.DoesNotContain("[Exception]", Out.ToString());
     }
 
     [Fact]
@@ -76,7 +84,7 @@ public class BadgeTests : PlayerTest
         Assert.False(controller.isRotate);
         Run("touch xi");
         Assert.Equal("点击了西......", GUI.Text(new Rect(10, 350, 200, 50)));
-        Run("touch plane");
+        Run("touch plane", "frames 1");
         AudioSource source = Get<AudioSource>("badgetouch(Clone)");
         Assert.True(source.isPlaying);
         Assert.Equal(0.504f, source.clip.length, 3);

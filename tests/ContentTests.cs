@@ -21,6 +21,13 @@ public class ContentTests : PlayerTest
         Run("lose badge", "see ship", "frames 1");
         Assert.NotNull(GameObject.Find("ship(Clone)"));
         Assert.Single(Regex.Matches(Out.ToString(), "1358-+"));
+        Host.Start();
+        Environment.SetEnvironmentVariable("WWW_SERVER", "file://" + ServerWithout("download/AR/bundles/models"));
+        Show("badge");
+        Assert.Null(GameObject.Find("badge(Clone)"));
+        Environment.SetEnvironmentVariable("WWW_SERVER", "file://" + Server);
+        Run("lose badge", "see badge", "wait 0.5");
+        Assert.NotNull(GameObject.Find("badge(Clone)"));
     }
 
     [Fact]
@@ -48,6 +55,12 @@ public class ContentTests : PlayerTest
         Assert.Equal(2, Directory.GetFiles(cache).Length);
         Run("send IdealAR CleanAssetBundles");
         Assert.False(Directory.Exists(cache));
+        Host.Start();
+        Environment.SetEnvironmentVariable("WWW_SERVER", "file://" + ServerWithout("download/AR/bundles/toys"));
+        StartAR();
+        Run("send IdealAR FetchAllAssetsResource http://203.0.113.10:8080/download/AR/bundles/bundles", "wait 0.2");
+        Assert.Equal(new[] { "models" }, Singleton<AssetBundleBehaviour>.Instance.assetBundles.Keys);
+        Assert.DoesNotContain("[Exception]", Out.ToString());
     }
 
     [Fact]
@@ -56,6 +69,11 @@ public class ContentTests : PlayerTest
         Show("badge");
         Assert.True(Singleton<AssetBundleBehaviour>.Instance.assetBundles.ContainsKey("ideal"));
         Assert.Equal(1, GameObject.Find("IdealUI/ExtendCanvas").transform.childCount);
+        Host.Start();
+        Environment.SetEnvironmentVariable("WWW_SERVER", "file://" + ServerWithout("hehe/assets/IdealInner/ideal"));
+        Show("badge");
+        Assert.False(Singleton<AssetBundleBehaviour>.Instance.assetBundles.ContainsKey("ideal"));
+        Assert.DoesNotContain("[Exception]", Out.ToString());
     }
 
     [Fact]
@@ -121,7 +139,9 @@ public class ContentTests : PlayerTest
         Assert.Equal(108, mesh.triangles.Length);
         Transform mast = ship.transform.Find("mast");
         Assert.False(mast.gameObject.activeSelf);
-        Vector3 corner = mast.localToWorldMatrix.MultiplyPoint(new Vector3(0.5f, 0.5f, 0.5f));
+        Vector3 corner = (ship.transform.worldToLocalMatrix * mast.localToWorldMatrix).MultiplyPoint(new Vector3(0.5f, 0.5f, 0.5f));
         Assert.Contains(mesh.vertices, v => (v - corner).magnitude < 1e-4);
+        Assert.Equal(3, mesh.subMeshCount);
+        Assert.Equal(3, ship.GetComponent<MeshRenderer>().sharedMaterials.Length);
     }
 }

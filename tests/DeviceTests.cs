@@ -38,6 +38,7 @@ public class DeviceTests : PlayerTest
         Run("send PhotoButton OnTakePhoto");
         string photo = Directory.GetFiles("/sdcard/DCIM/ARphoto").OrderBy(File.GetLastWriteTimeUtc).Last();
         Assert.True(File.GetLastWriteTimeUtc(photo) >= start);
+        Assert.DoesNotContain(":", Path.GetFileName(photo));
         byte[] png = File.ReadAllBytes(photo);
         Assert.Equal(new byte[] { 0, 0, 4, 56, 0, 0, 7, 128 }, png.Skip(16).Take(8));
     }
@@ -50,6 +51,9 @@ public class DeviceTests : PlayerTest
         Assert.True(controller.camTexture.isPlaying);
         Image image = Get<Image>("IdealUI/CameraImage");
         Assert.Same(controller.camTexture, image.canvasRenderer.texture);
-        Assert.Equal(1920f, image.rectTransform.sizeDelta.y);
+        Vector2 size = image.rectTransform.sizeDelta;
+        Vector3 onScreen = image.transform.localRotation * new Vector3(size.x, size.y, 0);
+        Assert.Equal(Screen.width, Math.Abs(onScreen.x), 1);
+        Assert.Equal(Screen.height, Math.Abs(onScreen.y), 1);
     }
 }

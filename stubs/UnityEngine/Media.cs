@@ -167,6 +167,7 @@ namespace UnityEngine
     {
         public Vector3[] vertices { get; set; } = new Vector3[0];
         public int[] triangles { get; set; } = new int[0];
+        public int subMeshCount { get; private set; } = 1;
 
         internal static Mesh Cube()
         {
@@ -180,6 +181,7 @@ namespace UnityEngine
         }
 
         // Joins the meshes, each moved by its instance's matrix; an empty instance is skipped, as Unity warns and does.
+        // Unmerged, each instance is a submesh of its own.
         public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes)
         {
             var v = new System.Collections.Generic.List<Vector3>();
@@ -191,6 +193,7 @@ namespace UnityEngine
             }
             vertices = v.ToArray();
             triangles = t.ToArray();
+            subMeshCount = mergeSubMeshes ? 1 : combine.Count(c => c.mesh != null);
         }
     }
 

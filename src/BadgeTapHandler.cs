@@ -33,7 +33,7 @@ public class BadgeTapHandler : IdealTapHandler {
 		squence = new List<int>();
 		badgeController = this.gameObject.GetComponent <BadgeController> ();
 		//下载扩展UI
-		extendUI = new ExtendUI (IdealPepository.EXTEND_UI_ASSET_PATH, IdealPepository.EXTEND_UI_ASSET_NAME);
+		extendUI = new ExtendUI (IdealRepository.EXTEND_UI_ASSET_PATH, IdealRepository.EXTEND_UI_ASSET_NAME);
 		Singleton<AssetBundleBehaviour>.Instance.FetchDefaultARDisplayUI (extendUI, OnARDataUIDownload);
 	}
 

@@ -17,7 +17,7 @@ public class BadgeTouchHandler :IdealTouchHandler{
 		audioSource.playOnAwake = false;
 		squence = new List<int>();
 		//下载扩展UI
-		extendUI = new ExtendUI (IdealPepository.EXTEND_UI_ASSET_PATH, IdealPepository.EXTEND_UI_ASSET_NAME);
+		extendUI = new ExtendUI (IdealRepository.EXTEND_UI_ASSET_PATH, IdealRepository.EXTEND_UI_ASSET_NAME);
 		Singleton<AssetBundleBehaviour>.Instance.FetchDefaultARDisplayUI (extendUI, OnARDataUIDownload);
 	}
 	/// <summary>

@@ -15,7 +15,7 @@ public class IdealMessageReceiver : Singleton<IdealMessageReceiver>
         //已激活或从缓存中重新激活的数据集不再下载
         if (!dataSetBehaviour.IsDataSetLoaded(dataSetName))
         {
-            CoroutineManager.StartCoroutineTask(dataSetBehaviour.DownloadDataSets(IdealPepository.SERVER_URL + "/" + IdealPepository.DATASET, dataSetName, dataSetBehaviour.LoadDataSet));
+            CoroutineManager.StartCoroutineTask(dataSetBehaviour.DownloadDataSets(IdealRepository.SERVER_URL + "/" + IdealRepository.DATASET, dataSetName, dataSetBehaviour.LoadDataSet));
         }
     }
 }

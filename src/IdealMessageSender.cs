@@ -15,7 +15,7 @@ public class IdealMessageSender : Singleton<IdealMessageSender>
     {
         using (AndroidJavaClass javaClass = new AndroidJavaClass(className))
         {
-            AndroidJavaObject activity = javaClass.GetStatic<AndroidJavaObject>(IdealPepository.UNITY_ACTIVITY_NAME);
+            AndroidJavaObject activity = javaClass.GetStatic<AndroidJavaObject>(IdealRepository.UNITY_ACTIVITY_NAME);
             activity.Call(methodName, message);
         }
     }

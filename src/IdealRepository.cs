@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public static class IdealPepository
+public static class IdealRepository
 {
 
     public const string DATASET = "DATASET";

@@ -91,7 +91,7 @@ public class PrefabLoadEventHandler : MonoBehaviour
     /// </summary>
     /// <param name="angle"></param>
     /// <returns></returns>
-    float ClampRoateDegree(float angle)
+    float ClampRotateDegree(float angle)
     {
         // Only one turn of 360 is removed, so -800 becomes -440.
         if (angle < -360)

@@ -163,8 +163,7 @@ public class AssetBundleBehaviour : Singleton<AssetBundleBehaviour>
     /// <returns></returns>
     GameObject FetchVideoPrefab()
     {
-        GameObject prefab = GameObject.Instantiate(Resources.Load<GameObject>("IdealVideo"));
-        return prefab;
+        return GameObject.Instantiate(Resources.Load<GameObject>("IdealVideo"));
     }
     /// <summary>
     /// 从资源包中音频预制体
@@ -173,8 +172,7 @@ public class AssetBundleBehaviour : Singleton<AssetBundleBehaviour>
     GameObject FetchAudioPrefab()
     {
         // This loads the same "IdealVideo" resource as FetchVideoPrefab.
-        GameObject prefab = GameObject.Instantiate(Resources.Load<GameObject>("IdealVideo"));
-        return prefab;
+        return GameObject.Instantiate(Resources.Load<GameObject>("IdealVideo"));
     }
     /// <summary>
     /// url is the folder and name is the file name; the clip is given the file name so the log
@@ -209,8 +207,7 @@ public class AssetBundleBehaviour : Singleton<AssetBundleBehaviour>
     /// <returns></returns>
     GameObject FetchImageBoardPrefab()
     {
-        GameObject prefab = GameObject.Instantiate(Resources.Load<GameObject>("IdealImageBoard"));
-        return prefab;
+        return GameObject.Instantiate(Resources.Load<GameObject>("IdealImageBoard"));
     }
 
     /// <summary>
@@ -225,13 +222,12 @@ public class AssetBundleBehaviour : Singleton<AssetBundleBehaviour>
             case ARData.DataType.VIDEO:
                 data.Exhibit = FetchVideoPrefab();
                 // A video frame is laid out as 16:9 before any video data is known.
-                data.CalculateVideoTransform(16 / 9f, data.W, data.H, ARData.VideoPosition.CENTER, true);
+                data.CalculateVideoTransform(IdealRepository.VIDEO_SCALE, data.W, data.H, ARData.VideoPosition.CENTER, true);
                 data.Exhibit.GetComponent<VideoPlaybackBehaviour>().m_path = data.Path;
                 break;
             case ARData.DataType.AUDIO:
                 //播放需要一段时间，所以把AudioClip的操作放在这里
-                GameObject audioEmpty = new GameObject("audioEmpty");
-                data.Exhibit = audioEmpty;
+                data.Exhibit = new GameObject("audioEmpty");
                 AudioLoadEventHandler aleh = data.Exhibit.AddComponent<AudioLoadEventHandler>();
 
                 aleh.path = data.Path;

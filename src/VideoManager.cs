@@ -33,7 +33,7 @@ public class VideoManager : Singleton<VideoManager>
 
         // The first playing video found is returned; the search order among several playing videos
         // is not defined.
-        VideoPlaybackBehaviour[] videos = (VideoPlaybackBehaviour[])FindObjectsOfType(typeof(VideoPlaybackBehaviour));
+        VideoPlaybackBehaviour[] videos = FindObjectsOfType<VideoPlaybackBehaviour>();
 
 
         foreach (VideoPlaybackBehaviour video in videos)
